@@ -13,4 +13,20 @@ public static partial class ComponentExtensions
         GetComponentInChildrenRecursivly(component.transform, name, components);
         return components.ToArray();
     }
+
+    /// <summary>
+    /// Adds every T below the transform, at any depth, whose object is named name, or every T when
+    /// name is null.
+    /// </summary>
+    public static void GetComponentInChildrenRecursivly<T>(Transform transform, string name, List<T> components) where T : Component
+    {
+        foreach (Transform child in transform)
+        {
+            if (name == null || child.name == name)
+            {
+                components.AddRange(child.GetComponents<T>());
+            }
+            GetComponentInChildrenRecursivly(child, name, components);
+        }
+    }
 }

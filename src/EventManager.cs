@@ -30,7 +30,7 @@ public static class EventManager {
     /// <summary>
     /// Invoking an id with no listeners does nothing.
     /// </summary>
-    public static void Invoke(int eventId, object instigator, object parameters) {
+    public static void Invoke(int eventId, object instigator, object parameters = null) {
         if( !m_RegistredEvents.ContainsKey(eventId) ) {
             return;
         }

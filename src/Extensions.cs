@@ -5,7 +5,7 @@ public static class Extensions {
     /// ArgumentOutOfRangeException.
     /// </summary>
     public static PressedKeyCode ToKeyCode( this EControls control, bool positive ) {
-        if(control == EControls.Pitch ) {
+        if(control == EControls.Throttle ) {
             return positive ? PressedKeyCode.EnginePowerUp : PressedKeyCode.EnginePowerDown;
         } else if( control == EControls.Rudder ) {
             return positive ? PressedKeyCode.TurnRightPressed : PressedKeyCode.TurnLeftPressed;

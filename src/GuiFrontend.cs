@@ -90,6 +90,9 @@ public abstract class GuiFrontend : MonoBehaviour
             m_Views.Add(currView.GetType(), currView);
         }
 
+        foreach (var buttonEffects in GetComponentsInChildren<ButtonEffects>(true))
+            buttonEffects.Frontend = this;
+
         OnInitialze();
 
         StartCoroutine(Fade_In());

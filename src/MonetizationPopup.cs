@@ -22,12 +22,14 @@ public class MonetizationPopup : PopupView
         // The upgrade is taken to be the last helicopter in the settings list.
         Player.SetHeliUnlocked(Game.HeliSettings.Count - 1);
         Player.SetHeliIndex(Game.HeliSettings.Count - 1);
+        EventManager.Invoke(Events.IAPSucceed, this);
         Close();
     }
 
     public void OnIAPFailed()
     {
-        
+        EventManager.Invoke(Events.IAPFailed, this);
+        Frontend.OpenView(typeof(IAPFailedPopup));
     }
     /// <summary>
     /// Ads are numbered from 1; the one equal to the watched count is playable, higher ones are

@@ -45,8 +45,12 @@ public class Player : MonoBehaviour {
 
 
     public static bool HasIAP {
-        get;
-        set;
+        get {
+            return m_HasIAP;
+        }
+        set {
+            m_HasIAP = value;
+        }
     }
 
     public static int RewardAdsCount {

@@ -1,0 +1,7 @@
+public enum EControls
+{
+    Throttle,
+    Rudder,
+    Elevator,
+    Aileron,
+}

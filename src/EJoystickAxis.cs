@@ -1,0 +1,5 @@
+public enum EJoystickAxis
+{
+    Horizontal,
+    Vertical,
+}

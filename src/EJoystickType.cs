@@ -1,0 +1,5 @@
+public enum EJoystickType
+{
+    Left,
+    Right,
+}

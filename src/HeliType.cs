@@ -1,0 +1,7 @@
+public enum HeliType
+{
+    Basic,
+    Medium,
+    Heavy,
+    Limited,
+}

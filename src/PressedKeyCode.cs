@@ -1,0 +1,11 @@
+public enum PressedKeyCode
+{
+    EnginePowerUp,
+    EnginePowerDown,
+    TurnRightPressed,
+    TurnLeftPressed,
+    ElevatorUp,
+    ElevatorDown,
+    AileronRightPressed,
+    AileronLeftPressed,
+}
