@@ -177,8 +177,8 @@ public static class Scenes
         Set(controller, "m_TimeLimit", timeLimit);
         Set(controller, "m_Checkpoints", Enumerable.Range(1, checkpoints).Select(i =>
         {
-            var checkpoint = Child("Checkpoint" + i, controller.transform, new Vector3(i % 2 == 0 ? 8f : 0f, 6f, 30f * i));
-            Box(checkpoint.gameObject, new Vector3(16f, 14f, 2f), true);
+            var checkpoint = Child("Checkpoint" + i, controller.transform, new Vector3(i % 2 == 0 ? 6f : 0f, 8f, 30f * i));
+            Box(checkpoint.gameObject, new Vector3(20f, 20f, 2f), true);
             var component = checkpoint.gameObject.AddComponent<Checkpoint>();
             Set(component, "m_Active", Child("Active", checkpoint, Vector3.zero).gameObject);
             Set(component, "m_Inactive", Child("Inactive", checkpoint, Vector3.zero).gameObject);

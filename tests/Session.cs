@@ -1,7 +1,9 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -15,17 +17,39 @@ public sealed class Session : IDisposable
     private readonly StringWriter m_Out = new StringWriter();
     private readonly TextWriter m_Console = Console.Out;
 
+    /// <summary>
+    /// The game's static fields, and the entries of those that hold a dictionary, as they stand
+    /// before any of its code has run.
+    /// </summary>
+    private static readonly (FieldInfo Field, object Value, DictionaryEntry[] Entries)[] s_Initial = typeof(Game).Assembly.GetTypes()
+        .Where(t => !t.Name.StartsWith("<") && !t.ContainsGenericParameters)
+        .SelectMany(t =>
+        {
+            RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+            return t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Where(f => !f.IsLiteral && !f.IsInitOnly);
+        })
+        .Select(f => (f, f.GetValue(null), Entries(f.GetValue(null) as IDictionary))).ToArray();
+
+    private static DictionaryEntry[] Entries(IDictionary dictionary)
+    {
+        return dictionary?.Keys.Cast<object>().Select(key => new DictionaryEntry(key, dictionary[key])).ToArray();
+    }
+
     public string DataPath { get; }
     public ExampleHost Host { get; }
 
     public Session(string dataPath = null)
     {
         DataPath = dataPath ?? Directory.CreateTempSubdirectory("heli").FullName;
-        foreach (var type in typeof(Game).Assembly.GetTypes().Where(t => !t.Name.StartsWith("<") && !t.ContainsGenericParameters))
+        foreach (var (field, value, entries) in s_Initial)
         {
-            foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Where(f => !f.IsLiteral && !f.IsInitOnly))
-                field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
-            type.TypeInitializer?.Invoke(null, null);
+            if (value is IDictionary dictionary)
+            {
+                dictionary.Clear();
+                foreach (DictionaryEntry entry in entries)
+                    dictionary.Add(entry.Key, entry.Value);
+            }
+            field.SetValue(null, value);
         }
         Console.SetOut(m_Out);
         Host = new ExampleHost(DataPath);
