@@ -109,7 +109,9 @@ public static class Scenes
         View<StartScreen>(canvas, "m_PrevoiusButton");
         var hangarScreen = View<HangarScreen>(canvas);
         Set(hangarScreen, "m_MoneyChangedAudio", new AudioClip("coins"));
-        hangarScreen.transform.Cast<Transform>().First(t => t.name == "UnlockPreviousHeliFirstText").gameObject.AddComponent<Text>().text = "Unlock the previous helicopter first";
+        Find(hangarScreen, "UnlockPreviousHeliFirstText").gameObject.AddComponent<Text>().text = "Unlock the previous helicopter first";
+        Find(hangarScreen, "PriceText").SetParent(Find(hangarScreen, "Price"), false);
+        Find(hangarScreen, "MoneyText").SetParent(Find(hangarScreen, "MoneyBox"), false);
 
         var map = Ui("MapScreen", canvas, typeof(MapScreen)).GetComponent<MapScreen>();
         Set(map, "m_ColumnsCount", 2);
@@ -259,6 +261,11 @@ public static class Scenes
                     Wire(component, name);
             }
         }
+    }
+
+    static Transform Find(Component parent, string name)
+    {
+        return parent.transform.Cast<Transform>().First(t => t.name == name);
     }
 
     static GameObject Ui(string name, Transform parent, params Type[] components)

@@ -67,6 +67,33 @@ public sealed class Session : IDisposable
     }
 
     /// <summary>
+    /// A player who has started once: the save exists and the main menu shows its start screen.
+    /// </summary>
+    public static Session Returning()
+    {
+        var session = new Session().Restart();
+        session.Run("wait 0.1");
+        return session;
+    }
+
+    /// <summary>
+    /// From the start screen through the map into the level, past its countdown.
+    /// </summary>
+    public string StartLevel(int number)
+    {
+        return Run("click NextButton", "wait 0.3", "click NextButton", "wait 0.3", "click Level" + number, "wait 3.5");
+    }
+
+    /// <summary>
+    /// The value of the first line of `show` that starts with the label, or null.
+    /// </summary>
+    public string Shown(string label)
+    {
+        var line = Run("show").Split('\n').Select(l => l.Trim()).FirstOrDefault(l => l.StartsWith(label));
+        return line?.Substring(label.Length).Trim();
+    }
+
+    /// <summary>
     /// Quits, then starts the program again on the same save folder.
     /// </summary>
     public Session Restart()

@@ -19,7 +19,7 @@ namespace UnityEngine
         static readonly Dictionary<string, Action> s_Scenes = new Dictionary<string, Action>();
         static readonly Dictionary<(Type, string, int), MethodInfo> s_Methods = new Dictionary<(Type, string, int), MethodInfo>();
         static int s_Building;
-        internal static string s_PendingScene;
+        internal static readonly Queue<string> s_PendingScenes = new Queue<string>();
         internal static string s_ActiveScene = "";
 
         /// <summary>
@@ -43,7 +43,7 @@ namespace UnityEngine
             s_ToDestroy.Clear();
             s_Scenes.Clear();
             s_Building = 0;
-            s_PendingScene = null;
+            s_PendingScenes.Clear();
             s_ActiveScene = "";
             IsQuitting = false;
             Time.Reset();
@@ -77,7 +77,8 @@ namespace UnityEngine
 
         /// <summary>
         /// Runs one frame: pending Starts, FixedUpdate and physics, Update, coroutines, LateUpdate,
-        /// then the end-of-frame destroys and a pending scene load.
+        /// then the end-of-frame destroys and the first pending scene load; a later one waits for
+        /// the next frame.
         /// </summary>
         public static void Frame()
         {
@@ -97,8 +98,8 @@ namespace UnityEngine
             s_ToDestroy.Clear();
             s_Objects.RemoveAll(go => go.m_Destroyed);
             s_Components.RemoveAll(c => c.m_Destroyed);
-            if (s_PendingScene != null)
-                LoadScene();
+            if (s_PendingScenes.Count > 0)
+                LoadScene(s_PendingScenes.Dequeue());
         }
 
         static void SendToLive(string message)
@@ -121,10 +122,8 @@ namespace UnityEngine
             }
         }
 
-        static void LoadScene()
+        static void LoadScene(string name)
         {
-            var name = s_PendingScene;
-            s_PendingScene = null;
             foreach (var go in s_Objects.Where(o => o.transform.parent == null && !o.m_Kept && !o.m_Asset).ToList())
                 DestroyNow(go);
             s_Objects.RemoveAll(go => go.m_Destroyed);

@@ -279,7 +279,8 @@ namespace UnityEngine.SceneManagement
         public static Scene GetActiveScene() { return new Scene { name = Engine.s_ActiveScene }; }
 
         /// <summary>
-        /// Takes effect at the end of the frame. An unknown scene logs an error and loads nothing.
+        /// Takes effect at the end of the frame, after any load asked for before it. An unknown scene
+        /// logs an error and loads nothing.
         /// </summary>
         public static void LoadScene(string sceneName)
         {
@@ -288,7 +289,7 @@ namespace UnityEngine.SceneManagement
                 Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings");
                 return;
             }
-            Engine.s_PendingScene = sceneName;
+            Engine.s_PendingScenes.Enqueue(sceneName);
         }
     }
 }
