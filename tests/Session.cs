@@ -56,6 +56,11 @@ public sealed class Session : IDisposable
     }
 
     /// <summary>
+    /// All that the program has printed.
+    /// </summary>
+    public string Output => m_Out.ToString();
+
+    /// <summary>
     /// Runs the commands and returns what they printed.
     /// </summary>
     public string Run(params string[] commands)
