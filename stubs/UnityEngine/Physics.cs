@@ -27,16 +27,6 @@ namespace UnityEngine
         internal override Vector3 HalfExtents => Vector3.Scale(transform.lossyScale, size) * 0.5f;
     }
 
-    public sealed class SphereCollider : Collider
-    {
-        public Vector3 center;
-        public float radius = 0.5f;
-        internal override Vector3 Center => center;
-        internal override Vector3 HalfExtents => transform.lossyScale * radius;
-    }
-
-    public enum ForceMode { Force, Acceleration }
-
     public sealed class Rigidbody : Component
     {
         public Vector3 velocity;
@@ -47,7 +37,7 @@ namespace UnityEngine
 
         public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { m_Force += mode == ForceMode.Force ? force / mass : force; }
+        public void AddForce(Vector3 force) { m_Force += force / mass; }
 
         internal void Integrate(float dt)
         {
