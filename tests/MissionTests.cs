@@ -9,14 +9,6 @@ public class MissionTests
 {
     static Transform Heli => Object.FindObjectOfType<HeliController>().transform;
 
-    static Session InLevel2()
-    {
-        var session = Session.Returning();
-        Player.SetLevelUnlocked(1);
-        session.StartLevel(2);
-        return session;
-    }
-
     [Fact]
     public void TheMissionSpawnsTheHelicopterCountsDownAndStarts()
     {
@@ -40,7 +32,7 @@ public class MissionTests
     [Fact]
     public void TheSticksClimbFlyForwardAndTurnTheHelicopter()
     {
-        using var session = InLevel2();
+        using var session = Session.InLevel(2);
 
         session.Run("touch LeftStick 0 90", "wait 3", "release LeftStick", "wait 1");
         Assert.True(Heli.position.y > 1.5f);
@@ -57,7 +49,7 @@ public class MissionTests
     [Fact]
     public void PassingEveryCheckpointSucceedsAndReturnsToTheMenu()
     {
-        using var session = InLevel2();
+        using var session = Session.InLevel(2);
         var arrow = Object.FindObjectOfType<ArrowController>().transform;
         Assert.Equal("Checkpoint1", CheckpointController.CurrentCheckpoint.name);
 
@@ -80,7 +72,7 @@ public class MissionTests
     [Fact]
     public void AHardLandingCrashesAndRestartReloadsTheLevel()
     {
-        using var session = InLevel2();
+        using var session = Session.InLevel(2);
 
         var log = session.Run("touch LeftStick 0 90", "wait 6", "release LeftStick", "touch LeftStick 0 -90", "wait 8");
         Assert.Contains("Reason=Crashed", log);
@@ -95,7 +87,7 @@ public class MissionTests
     [Fact]
     public void LeavingTheRaceAreaWarnsThenFailsAndQuitReturnsToTheHangar()
     {
-        using var session = InLevel2();
+        using var session = Session.InLevel(2);
 
         session.Run("touch LeftStick 0 90");
         while (Heli.position.y < 82f)
@@ -115,7 +107,7 @@ public class MissionTests
     [Fact]
     public void TheTimerCountsDownAndItsEndFailsTheMission()
     {
-        using var session = InLevel2();
+        using var session = Session.InLevel(2);
 
         session.Run("wait 10");
         Assert.Equal("00:49", session.Shown("MissionTimer:"));
@@ -130,7 +122,7 @@ public class MissionTests
     [Fact]
     public void TheFirstResultWins()
     {
-        using var session = InLevel2();
+        using var session = Session.InLevel(2);
 
         int start = session.Output.Length;
         EventManager.Invoke(Events.HeliCrashed, null);
@@ -144,7 +136,7 @@ public class MissionTests
     [Fact]
     public void PauseStopsTimeAndItsPopupResumesOpensSettingsRestartsAndQuits()
     {
-        using var session = InLevel2();
+        using var session = Session.InLevel(2);
 
         session.Run("click PauseButton", "wait 0.3");
         Assert.Equal(0f, Time.timeScale);
@@ -170,7 +162,7 @@ public class MissionTests
     [Fact]
     public void AStickLayoutChosenInTheSettingsAppliesAtOnceAndIsKept()
     {
-        var session = InLevel2();
+        var session = Session.InLevel(2);
         session.Run("click PauseButton", "wait 0.3", "click SettingsButton", "wait 0.3");
         Assert.Equal("Mode2", session.Shown("(x)"));
 

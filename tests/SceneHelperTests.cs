@@ -7,14 +7,6 @@ using Xunit;
 
 public class SceneHelperTests
 {
-    static Session InLevel2()
-    {
-        var session = Session.Returning();
-        Player.SetLevelUnlocked(1);
-        session.StartLevel(2);
-        return session;
-    }
-
     static List<PressedKey> Touch(Session session, Joystick stick, float x, float y)
     {
         session.Run("touch " + stick.name + " " + x + " " + y);
@@ -29,7 +21,7 @@ public class SceneHelperTests
     [Fact]
     public void TheOtherSticksGiveTheirKeysFromATouch()
     {
-        using var session = InLevel2();
+        using var session = Session.InLevel(2);
         Joystick Stick(string name, Type type)
         {
             var go = new GameObject(name, typeof(RectTransform), typeof(Image), type);
@@ -52,7 +44,7 @@ public class SceneHelperTests
     [Fact]
     public void TheSceneHelpersDoTheirWork()
     {
-        using var session = InLevel2();
+        using var session = Session.InLevel(2);
 
         var windmill = GameObject.FindObjectOfType<RotatingItem>().transform;
         float turned = windmill.rotation.eulerAngles.y;

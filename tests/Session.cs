@@ -82,6 +82,17 @@ public sealed class Session : IDisposable
     }
 
     /// <summary>
+    /// A returning player who has unlocked the level and started it from the map.
+    /// </summary>
+    public static Session InLevel(int number)
+    {
+        var session = Returning();
+        Player.SetLevelUnlocked(number - 1);
+        session.StartLevel(number);
+        return session;
+    }
+
+    /// <summary>
     /// From the start screen through the map into the level, past its countdown.
     /// </summary>
     public string StartLevel(int number)
