@@ -85,7 +85,7 @@ public sealed class ExampleHost
         return float.Parse(word, CultureInfo.InvariantCulture);
     }
 
-    public void Wait(float seconds)
+    void Wait(float seconds)
     {
         int frames = Math.Max(1, (int)Math.Round(seconds / Time.unscaledDeltaTime));
         for (int i = 0; i < frames && !Engine.IsQuitting; i++)
@@ -184,7 +184,7 @@ public sealed class ExampleHost
     /// The scene, every open view with its texts, buttons and toggles, and in a level the sticks
     /// and the helicopter.
     /// </summary>
-    public void Show()
+    void Show()
     {
         Console.WriteLine("scene " + SceneManager.GetActiveScene().name);
         foreach (var view in Object.FindObjectsOfType<View>())

@@ -42,9 +42,9 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
 
-        public static T[] FindObjectsOfType<T>(bool includeInactive = false) where T : Object
+        public static T[] FindObjectsOfType<T>() where T : Object
         {
-            return Engine.Live.Where(c => includeInactive || c.gameObject.activeInHierarchy).OfType<T>().ToArray();
+            return Engine.Live.Where(c => c.gameObject.activeInHierarchy).OfType<T>().ToArray();
         }
     }
 
