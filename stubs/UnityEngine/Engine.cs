@@ -181,7 +181,8 @@ namespace UnityEngine
 
         /// <summary>
         /// Calls the named method if the component's class or one of its bases declares it, private
-        /// ones included. Exceptions are logged, as Unity does, and the frame goes on.
+        /// ones included, and tells whether one does. Exceptions are logged, as Unity does, and the
+        /// frame goes on.
         /// </summary>
         internal static bool Send(Component c, string message, params object[] args)
         {
