@@ -14,16 +14,13 @@ namespace UnityEngine
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 
         internal virtual Vector3 HalfExtents => Vector3.zero;
-        internal virtual Vector3 Center => Vector3.zero;
-        internal Vector3 Min => transform.position + Vector3.Scale(transform.lossyScale, Center) - HalfExtents;
-        internal Vector3 Max => transform.position + Vector3.Scale(transform.lossyScale, Center) + HalfExtents;
+        internal Vector3 Min => transform.position - HalfExtents;
+        internal Vector3 Max => transform.position + HalfExtents;
     }
 
     public sealed class BoxCollider : Collider
     {
-        public Vector3 center;
         public Vector3 size = Vector3.one;
-        internal override Vector3 Center => center;
         internal override Vector3 HalfExtents => Vector3.Scale(transform.lossyScale, size) * 0.5f;
     }
 
@@ -32,7 +29,6 @@ namespace UnityEngine
         public Vector3 velocity;
         public float mass = 1f;
         public float drag;
-        public bool useGravity = true;
         private Vector3 m_Force;
 
         public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
@@ -41,7 +37,7 @@ namespace UnityEngine
 
         internal void Integrate(float dt)
         {
-            var acceleration = m_Force + (useGravity ? Physics.gravity : Vector3.zero);
+            var acceleration = m_Force + Physics.gravity;
             m_Force = Vector3.zero;
             velocity = (velocity + acceleration * dt) * Math.Max(0f, 1f - drag * dt);
             transform.position += velocity * dt;
@@ -56,7 +52,7 @@ namespace UnityEngine
     public static class Physics
     {
         const float CONTACT_SLOP = 0.02f;
-        public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
+        internal static readonly Vector3 gravity = new Vector3(0f, -9.81f, 0f);
         static readonly HashSet<(Collider, Collider)> s_Touching = new HashSet<(Collider, Collider)>();
 
         internal static void Reset() { s_Touching.Clear(); }

@@ -133,11 +133,11 @@ namespace UnityEngine.UI
         }
 
         /// <summary>
-        /// A toggle in a group that allows no switch-off stays on when clicked again.
+        /// A toggle in a group stays on when clicked again.
         /// </summary>
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (IsInteractable() && !(m_IsOn && group != null && !group.allowSwitchOff))
+            if (IsInteractable() && !(m_IsOn && group != null))
                 isOn = !m_IsOn;
         }
     }
@@ -147,8 +147,6 @@ namespace UnityEngine.UI
     /// </summary>
     public class ToggleGroup : MonoBehaviour
     {
-        public bool allowSwitchOff;
-
         internal void TurnOffOthers(Toggle on)
         {
             foreach (var toggle in GetComponentsInChildren<Toggle>(true))
