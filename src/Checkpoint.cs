@@ -34,7 +34,7 @@ public class Checkpoint : MonoBehaviour
         EventManager.RegisterListener(Events.MissionFinished, OnMissionFinished);
     }
 
-	void Start ()
+	void OnDestroy ()
     {
         EventManager.UnregisterListener(Events.MissionFinished, OnMissionFinished);
     }

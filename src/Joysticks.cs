@@ -87,6 +87,7 @@ public class Joysticks : MonoBehaviour {
     private void OnDestroy()
     {
         EventManager.UnregisterListener(Events.TutorialStarted, TutorialStarted);
+        EventManager.UnregisterListener(Events.KeyPressed, OnPressedKeys);
     }
     #endregion // Default Methods
 

@@ -43,9 +43,11 @@ public abstract class PopupView : View {
 
     /// <summary>
     /// OnClose runs at once, before the hide animation, so subclass effects happen on the tap
-    /// itself.
+    /// itself. Input stays off while the view hides, so it closes only once; CloseView turns it
+    /// back on.
     /// </summary>
     protected void Close() {
+        ToogleInput(false);
         OnClose();
 
         StartCoroutine(Hide_Coroutine());

@@ -10,12 +10,11 @@ public class RewardPopup : PopupView {
     private Button m_DoubleRewardButton;
 
     /// <summary>
-    /// The reward is read before unlocking, because unlocking moves the top index and so changes
-    /// which level's reward would be read.
+    /// Pays the reward of the level just played.
     /// </summary>
     protected override void OnClose() {
         
-        int reward = Game.LevelSettings[Player.GetTopLevelUnlockedIndex()].Reward;
+        int reward = Game.LevelSettings[Game.LevelInfo.Index].Reward;
         Player.AddMoney(reward);
 
         // Unlocks the level after the one just played. SetLevelUnlocked ignores it past the last
@@ -39,7 +38,7 @@ public class RewardPopup : PopupView {
     protected override void OnEnabled() {
         base.OnEnabled();
 
-        int reward = Game.LevelSettings[Player.GetTopLevelUnlockedIndex()].Reward;
+        int reward = Game.LevelSettings[Game.LevelInfo.Index].Reward;
         // N0 adds group separators and no decimals.
         m_RewardText.text = reward.ToString("N0");
 
@@ -79,7 +78,7 @@ public class RewardPopup : PopupView {
 
     private void OnDoubleRewardClick() {
 
-        int reward = Game.LevelSettings[Player.GetTopLevelUnlockedIndex()].Reward;
+        int reward = Game.LevelSettings[Game.LevelInfo.Index].Reward;
         EventManager.Invoke(Events.DoubleRewardAdClicked, this, reward);
         Game.Monetization.ShowAd(OnDoubleRewardWatched, OnDoubeRewardNotWatched);
     }
@@ -89,7 +88,7 @@ public class RewardPopup : PopupView {
     /// becomes 200 in total.
     /// </summary>
     private void OnDoubleRewardWatched() {
-        int reward = Game.LevelSettings[Player.GetTopLevelUnlockedIndex()].Reward;
+        int reward = Game.LevelSettings[Game.LevelInfo.Index].Reward;
         Player.AddMoney(reward);
         Close();
     }

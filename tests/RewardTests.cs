@@ -20,11 +20,16 @@ public class RewardTests
         return session.Output.Substring(start);
     }
 
-    [Fact]
-    public void ASuccessPaysTheRewardAndUnlocksTheNextLevel()
+    /// <summary>
+    /// The reward is the played level's, also when a later level is already unlocked.
+    /// </summary>
+    [Theory]
+    [InlineData(1)]
+    [InlineData(2)]
+    public void ASuccessPaysTheRewardAndUnlocksTheNextLevel(int topLevelUnlocked)
     {
         using var session = Session.Returning();
-        Player.SetLevelUnlocked(1);
+        Player.SetLevelUnlocked(topLevelUnlocked);
         Succeed(session, 2);
 
         var shown = session.Run("show");
