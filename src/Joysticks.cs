@@ -169,11 +169,11 @@ public class Joysticks : MonoBehaviour {
         (rudderJoystickTutorial.Joystick as RadioControllJoystick).SetAxis(true, false, false, false);
 
         // Show rudder RIGHT arrow
-        PressedKeyCode RudderUp = EControls.Rudder.ToKeyCode(true);
+        PressedKeyCode RudderRight = EControls.Rudder.ToKeyCode(true);
         rudderJoystickTutorial.RightArrow.gameObject.SetActive(true);
 
         // Wait for a key to be pressed
-        yield return WaitForKeyPress(RudderUp, 1.5f);
+        yield return WaitForKeyPress(RudderRight, 1.5f);
 
         // Hide arrow
         rudderJoystickTutorial.RightArrow.gameObject.SetActive(false);
@@ -189,11 +189,11 @@ public class Joysticks : MonoBehaviour {
         //*******************************
 
         // Show rudder LEFT arrow
-        PressedKeyCode RudderDown = EControls.Rudder.ToKeyCode(false);
+        PressedKeyCode RudderLeft = EControls.Rudder.ToKeyCode(false);
         rudderJoystickTutorial.LeftArrow.gameObject.SetActive(true);
 
         // Wait for a key to be pressed
-        yield return WaitForKeyPress(RudderDown, 1.5f);
+        yield return WaitForKeyPress(RudderLeft, 1.5f);
 
         // Hide arrow
         rudderJoystickTutorial.LeftArrow.gameObject.SetActive(false);
@@ -214,11 +214,11 @@ public class Joysticks : MonoBehaviour {
         (aileronJoystickTutorial.Joystick as RadioControllJoystick).SetAxis(true, false, false, false);
 
         // Show aileron RIGHT arrow
-        PressedKeyCode AileronUp = EControls.Aileron.ToKeyCode(true);
+        PressedKeyCode AileronRight = EControls.Aileron.ToKeyCode(true);
         aileronJoystickTutorial.RightArrow.gameObject.SetActive(true);
 
         // Wait for a key to be pressed
-        yield return WaitForKeyPress(AileronUp, 1.5f);
+        yield return WaitForKeyPress(AileronRight, 1.5f);
 
         // Hide arrow
         aileronJoystickTutorial.RightArrow.gameObject.SetActive(false);
@@ -234,11 +234,11 @@ public class Joysticks : MonoBehaviour {
         //*******************************
 
         // Show aileron LEFT arrow
-        PressedKeyCode AileronDown = EControls.Aileron.ToKeyCode(false);
+        PressedKeyCode AileronLeft = EControls.Aileron.ToKeyCode(false);
         aileronJoystickTutorial.LeftArrow.gameObject.SetActive(true);
 
         // Wait for a key to be pressed
-        yield return WaitForKeyPress(AileronDown, 1.5f);
+        yield return WaitForKeyPress(AileronLeft, 1.5f);
 
         // Hide arrow
         aileronJoystickTutorial.LeftArrow.gameObject.SetActive(false);

@@ -48,9 +48,9 @@ public class ThrottleJoystick : Joystick {
         }
 
         // Positive x turns right and negative x turns left.
-        bool leftPressed = localPos.x > 0.0f;
+        bool rightPressed = localPos.x > 0.0f;
         PressedKey pressedKey = new PressedKey() {
-            Code = leftPressed ? PressedKeyCode.TurnRightPressed : PressedKeyCode.TurnLeftPressed,
+            Code = rightPressed ? PressedKeyCode.TurnRightPressed : PressedKeyCode.TurnLeftPressed,
             Value = 1.0f
         };
         pressedKeys.Add(pressedKey);
