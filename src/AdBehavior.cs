@@ -28,7 +28,7 @@ public class AdBehavior : MonoBehaviour
 
     private void Awake()
     {
-        m_Button.onClick.AddListener(PlayAdd);
+        m_Button.onClick.AddListener(PlayAd);
     }
 
     public void Set(Info info, Action onWatched)
@@ -55,8 +55,6 @@ public class AdBehavior : MonoBehaviour
 
     private void Update()
     {
-        bool enabled = true;
-
         // Only active slots follow ad readiness; Set fixes the rest.
         if (m_Info.State != EState.Active)
         {
@@ -65,12 +63,11 @@ public class AdBehavior : MonoBehaviour
 
         bool ready = Game.Monetization.IsAdReady();
 
-        // enabled is always true, so the button shows exactly while an ad is ready.
-        m_Button.gameObject.SetActive(ready == enabled);
+        m_Button.gameObject.SetActive(ready);
         m_NotAviableText.gameObject.SetActive(!ready);
     }
 
-    private void PlayAdd()
+    private void PlayAd()
     {
         Game.Monetization.ShowAd(OnWatched, null);
     }

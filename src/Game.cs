@@ -109,7 +109,6 @@ public sealed class Game : MonoBehaviour
     /// </summary>
     private IEnumerator LoadLevel_Corutine(string sceneName)
     {
-        var currScene = SceneManager.GetActiveScene().name;
         SceneManager.LoadScene(LOADING_SCREEN);
 
         yield return null;

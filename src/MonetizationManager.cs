@@ -29,7 +29,7 @@ public sealed class MonetizationManager : MonoBehaviour
     private void OnFinished(ShowResult result)
     {
         // Skipped and failed both count as not watched.
-        if (result == UnityEngine.Advertisements.ShowResult.Finished)
+        if (result == ShowResult.Finished)
         {
             if (m_OnWatched != null)
             {
